@@ -43,7 +43,9 @@ namespace PowerSuiteLight.Launcher
             base.AddServices();
 
             // Initialize tool identity early, as it is needed by many services as well as the SligIp dispatcher.
+            RootWorkItem.Services.AddNew<BrandLabelService, IToolIdentity>();
             IToolIdentity productIdentity = RootWorkItem.Services.Get<IToolIdentity>();
+            RegistrySetup.FixRegistry(productIdentity);
         }
 
         /// <summary>
