@@ -18,8 +18,8 @@ namespace PowerSuiteLight.Launcher
 		const string REGISTRY_HIVE_USERS_PATH = @".Default\Software\JaldeMex";
 		const string REGISTRY_HIVE_LOCALMACHINE_PATH = @"Software\JaldeMex";
 		// Language and Culture
-		const string REGISTRY_KEY_ALLLANGUAGES = @"\Language\All";
-		const string REGISTRY_KEY_PREFERRED = @"\Language\Preferred";
+		const string REGISTRY_KEY_ALLLANGUAGES = @"Language\All";
+		const string REGISTRY_KEY_PREFERRED = @"Language\Preferred";
 		// Installation directory and language key
 		const string REGISTRY_KEY_INSTALL = @"Install";
 		const string REGISTRY_KEY_LICENSE = @"License";
