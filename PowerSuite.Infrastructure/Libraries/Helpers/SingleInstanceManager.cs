@@ -19,7 +19,6 @@ namespace PowerSuite.Infrastructure.Libraries.Helpers
     {
         private const string FocusRequest = "focus";
         private const string MessageRequest = "message";
-        private const string PingRequest = "ping";
 
         private readonly string portFilePath;
         private readonly List<string> pendingMessages = new List<string>();
@@ -33,15 +32,20 @@ namespace PowerSuite.Infrastructure.Libraries.Helpers
         public event EventHandler InstanceMessageReceived;
 
         /// <summary>
-        /// Finds the running instance of the moniker, or becomes it.
+        /// Finds the running instance of the moniker, or becomes it; an instance that listens but
+        /// does not answer counts as running, and FocusFirstInstance then fails.
         /// </summary>
         public SingleInstanceManager(string moniker)
         {
             portFilePath = Path.Combine(Path.GetTempPath(), moniker + ".instance");
-            // A file left by an instance that was killed names a port that no longer answers.
-            if (File.Exists(portFilePath) && int.TryParse(File.ReadAllText(portFilePath), out port) && Send(PingRequest, string.Empty))
+            // A file left by an instance that was killed names a port that nothing listens on.
+            if (File.Exists(portFilePath) && int.TryParse(File.ReadAllText(portFilePath), out port))
             {
-                return;
+                using (TcpClient probe = Connect())
+                {
+                    if (probe != null)
+                        return;
+                }
             }
             IsFirstInstance = true;
             listener = new TcpListener(IPAddress.Loopback, 0);
@@ -109,15 +113,36 @@ namespace PowerSuite.Infrastructure.Libraries.Helpers
         }
 
         /// <summary>
-        /// Sends one request to the running instance and waits for its answer.
+        /// A connection to the running instance's listener, or null when nothing listens there.
+        /// </summary>
+        private TcpClient Connect()
+        {
+            TcpClient client = new TcpClient();
+            try
+            {
+                client.Connect(IPAddress.Loopback, port);
+                return client;
+            }
+            catch (SocketException)
+            {
+                client.Close();
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// Sends one request to the running instance; false when it does not answer.
         /// </summary>
         private bool Send(string request, string text)
         {
-            try
+            using (TcpClient client = Connect())
             {
-                using (TcpClient client = new TcpClient())
+                if (client == null)
+                    return false;
+                // The listener answers at once, so an instance that does not is hung.
+                client.ReceiveTimeout = 5000;
+                try
                 {
-                    client.Connect(IPAddress.Loopback, port);
                     NetworkStream stream = client.GetStream();
                     BinaryWriter writer = new BinaryWriter(stream);
                     writer.Write(request);
@@ -125,14 +150,10 @@ namespace PowerSuite.Infrastructure.Libraries.Helpers
                     writer.Flush();
                     return new BinaryReader(stream).ReadBoolean();
                 }
-            }
-            catch (IOException)
-            {
-                return false;
-            }
-            catch (SocketException)
-            {
-                return false;
+                catch (IOException)
+                {
+                    return false;
+                }
             }
         }
 
@@ -183,8 +204,8 @@ namespace PowerSuite.Infrastructure.Libraries.Helpers
                 {
                     pendingMessages.Add(text);
                 }
-                // Not waited for: the window's handler may open a dialog, and the later launch
-                // should not wait for the user to close it.
+                // Not waited for, here and below: the window's thread may be busy or in a dialog,
+                // and the later launch should not wait for it.
                 if (shown)
                     target.BeginInvoke(new MethodInvoker(RaiseInstanceMessageReceived));
                 else
@@ -192,7 +213,7 @@ namespace PowerSuite.Infrastructure.Libraries.Helpers
             }
             else if (request == FocusRequest && shown)
             {
-                target.Invoke(new MethodInvoker(delegate
+                target.BeginInvoke(new MethodInvoker(delegate
                 {
                     if (target.WindowState == FormWindowState.Minimized)
                         target.WindowState = FormWindowState.Normal;
