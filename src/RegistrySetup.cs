@@ -55,6 +55,7 @@ namespace PowerSuiteLight.Launcher
 			// The list of all languages is reset to en-US on every run.
 			allLanguagesKey.SetValue("LCID1", DEFAULT_LANGUAGE_LCID);
 			allLanguagesKey.SetValue(REGISTRY_KEY_VALUE, DEFAULT_LANGUAGE_IETF_NAME);
+			allLanguagesKey.Close();
 			// Only a string value is parsed. A missing value or a value of another type goes to
 			// the else branch and is reset to en-US.
 			string preferredLCIDString = preferredLanguageKey.GetValue(REGISTRY_KEY_LCID) as string;
@@ -88,6 +89,7 @@ namespace PowerSuiteLight.Launcher
 				preferredLanguageKey.SetValue(REGISTRY_KEY_LCID, DEFAULT_LANGUAGE_LCID);
 				preferredLanguageKey.SetValue(REGISTRY_KEY_VALUE, DEFAULT_LANGUAGE_IETF_NAME);
 			}
+			preferredLanguageKey.Close();
 			// location of install directory key
 			string localMachineHiveSubKey = "Software\\JaldeMex\\" + programName + "\\" + programVersion + "\\";
 			// Unlike the language keys, a null install or license key is tolerated and simply not
@@ -98,23 +100,33 @@ namespace PowerSuiteLight.Launcher
 			{
 				// The help and license paths are stored as relative paths.
 				installRegKey.SetValue(REGISTRY_KEY_HELPPATH, @"Data\Help");
+				installRegKey.Close();
 			}
 			if (licensesRegKey != null)
 			{
 				licensesRegKey.SetValue(REGISTRY_KEY_EULA, @"Data\Licenses\index.html");
+				licensesRegKey.Close();
 			}
 		}
 
 		/// <summary>
 		/// Return a Writeable LocalMachine key path
-		/// if you don't have permissions or the key does not exist it is created.
+		/// if the key does not exist it is created; if you don't have permissions it is null.
 		/// </summary>
 		/// <param name="path">path to the key</param>
 		/// <returns>the handle to a registry key</returns>
 		static RegistryKey CreateWritableLocalMachineKey(string path)
 		{
 			// create path if it does not exist        
-			RegistryKey result = Registry.LocalMachine.CreateSubKey(path, RegistryKeyPermissionCheck.ReadWriteSubTree);
+			RegistryKey result;
+			try
+			{
+				result = Registry.LocalMachine.CreateSubKey(path, RegistryKeyPermissionCheck.ReadWriteSubTree);
+			}
+			catch (Exception ex) when (ex is UnauthorizedAccessException || ex is System.Security.SecurityException)
+			{
+				return null;
+			}
 			// ReadWriteSubTree keeps subkeys opened through this handle writable as well. An
 			// existing key is opened and a missing one is created.
 			return result;

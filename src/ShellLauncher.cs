@@ -116,13 +116,22 @@ namespace PowerSuiteLight.Launcher
                         if (!teProzess.Id.Equals(Process.GetCurrentProcess().Id))
                         {
                             // only kill somove if its one instance runs longer than 20sec
-                            TimeSpan timeSpan = DateTime.Now.Subtract(teProzess.StartTime);
+                            TimeSpan timeSpan;
+                            try
+                            {
+                                timeSpan = DateTime.Now.Subtract(teProzess.StartTime);
+                            }
+                            catch (Exception ex) when (ex is InvalidOperationException || ex is System.ComponentModel.Win32Exception)
+                            {
+                                // It has exited or belongs to another user: not one to end.
+                                continue;
+                            }
                             // ... should take more than 20 secs
                             if (timeSpan > new TimeSpan(0, 0, 20))
                             {
-                                // Kill does not wait for the other process to exit before startup
-                                // continues.
+                                // Wait until it has exited, so that it holds nothing that startup needs.
                                 teProzess.Kill();
+                                teProzess.WaitForExit();
                                 break;
                             }
                             else

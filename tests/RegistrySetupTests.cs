@@ -1,4 +1,6 @@
 using System;
+using System.Diagnostics;
+using System.IO;
 using JaldeMex.Cet.LookAndFeel;
 using Microsoft.Win32;
 using PowerSuiteLight.Launcher;
@@ -61,6 +63,38 @@ namespace PowerSuiteLight.Tests
 
             Assert.Equal(expectedLcid, Read(Registry.Users, PreferredKey, "LCID"));
             Assert.Equal(expectedValue, Read(Registry.Users, PreferredKey, "Value"));
+        }
+
+        [Fact]
+        public void TheProgramStartsWithoutRightsToTheMachineHive()
+        {
+            // A registry whose machine hive can be read but not written, and a root without the
+            // capabilities that would pass over that.
+            string store = Path.Combine(Path.GetTempPath(), "psl-registry-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(store, "Users"));
+            Directory.CreateDirectory(Path.Combine(store, "LocalMachine"));
+            Process.Start("chmod", "555 \"" + Path.Combine(store, "LocalMachine") + "\"").WaitForExit();
+            string folder = AppDomain.CurrentDomain.BaseDirectory;
+            ProcessStartInfo start = new ProcessStartInfo("setpriv",
+                "--bounding-set=-all --inh-caps=-all mono \"" + Path.Combine(folder, "PowerSuiteLight.exe") + "\"");
+            start.UseShellExecute = false;
+            start.RedirectStandardOutput = true;
+            start.WorkingDirectory = folder;
+            start.EnvironmentVariables["MONO_REGISTRY_PATH"] = store;
+            start.EnvironmentVariables["TMPDIR"] = store;
+            string line;
+            using (Process program = Process.Start(start))
+            {
+                line = program.StandardOutput.ReadLine();
+                if (!program.HasExited)
+                {
+                    program.Kill();
+                }
+                program.WaitForExit();
+            }
+            Directory.Delete(store, true);
+
+            Assert.Equal("All modules are loaded.", line);
         }
     }
 }
