@@ -105,21 +105,21 @@ namespace PowerSuiteLight.Launcher
                 // This way the new instance can start up successfully.
 
                 // Get SoMove-Process with the Name
-                Process[] teProzesse = Process.GetProcesses();
+                Process[] processes = Process.GetProcesses();
                 // Any process with the same executable name counts. Only the first one running
                 // longer than 20 seconds is killed; a younger one found first stops this launch.
-                foreach (Process teProzess in teProzesse)
+                foreach (Process process in processes)
                 {
-                    if (teProzess.ProcessName.Equals(Process.GetCurrentProcess().ProcessName))
+                    if (process.ProcessName.Equals(Process.GetCurrentProcess().ProcessName))
                     {
                         // not myself
-                        if (!teProzess.Id.Equals(Process.GetCurrentProcess().Id))
+                        if (!process.Id.Equals(Process.GetCurrentProcess().Id))
                         {
                             // only kill somove if its one instance runs longer than 20sec
                             TimeSpan timeSpan;
                             try
                             {
-                                timeSpan = DateTime.Now.Subtract(teProzess.StartTime);
+                                timeSpan = DateTime.Now.Subtract(process.StartTime);
                             }
                             catch (Exception ex) when (ex is InvalidOperationException || ex is System.ComponentModel.Win32Exception)
                             {
@@ -130,8 +130,8 @@ namespace PowerSuiteLight.Launcher
                             if (timeSpan > new TimeSpan(0, 0, 20))
                             {
                                 // Wait until it has exited, so that it holds nothing that startup needs.
-                                teProzess.Kill();
-                                teProzess.WaitForExit();
+                                process.Kill();
+                                process.WaitForExit();
                                 break;
                             }
                             else
