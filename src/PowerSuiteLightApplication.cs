@@ -94,7 +94,7 @@ namespace PowerSuiteLight.Launcher
 
             // Add default settings provider
             IApplicationSettingsService applicationSettingsService = RootWorkItem.Services.Get<IApplicationSettingsService>();
-            applicationSettingsService.AddProvider((SettingsBase)Settings.Default);
+            applicationSettingsService.AddProvider(Settings.Default);
         }
 
         /// <summary>
@@ -104,15 +104,15 @@ namespace PowerSuiteLight.Launcher
         private void loaderService_ModuleLoaded(object sender, DataEventArgs<LoadedModuleInfo> e)
         {
             IModuleEnumerator enumerator = RootWorkItem.Services.Get<IModuleEnumerator>();
-            JaldeMex.Cet.LookAndFeel.SplashProgressEventArgs SplashEvntArgs = new
+            JaldeMex.Cet.LookAndFeel.SplashProgressEventArgs splashEventArgs = new
                 JaldeMex.Cet.LookAndFeel.SplashProgressEventArgs(Resources.DT_Message_LoadingModule + "  " +
                                                                                             e.Data.Assembly.GetName().Name, 10, false);
-            RootWorkItem.EventTopics["topic://SplashScreenProgress"].Fire(this, SplashEvntArgs, RootWorkItem, PublicationScope.Global);
+            RootWorkItem.EventTopics["topic://SplashScreenProgress"].Fire(this, splashEventArgs, RootWorkItem, PublicationScope.Global);
             // The module list is enumerated again on every load. The branch below runs only when
             // the count equals the total exactly, so at most once.
-            int mTCount = enumerator.EnumerateModules().Length;
+            int totalModuleCount = enumerator.EnumerateModules().Length;
             currentModuleCount += 1;
-            if (currentModuleCount == mTCount)
+            if (currentModuleCount == totalModuleCount)
             {
                 Console.WriteLine(Resources.DT_Trace_ModulesLoaded);
             
