@@ -34,7 +34,7 @@ namespace PowerSuiteLight.Launcher
 				}
 				else
 				{
-					return (string) osInfo.szCSDVersion;
+					return osInfo.szCSDVersion;
 				}
 			}
 		}
