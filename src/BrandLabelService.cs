@@ -73,11 +73,9 @@ namespace PowerSuiteLight.Launcher
             get
             {
                 Assembly assembly = Assembly.GetExecutingAssembly();
-                string programVersion = string.Empty;
                 Version version = assembly.GetName().Version;
-                programVersion = string.Format(Resources.DT_BuildVersionFormat, version.Major, version.Minor,
+                return string.Format(Resources.DT_BuildVersionFormat, version.Major, version.Minor,
                     version.Build, version.Revision);
-                return programVersion;
             }
         }
 
@@ -112,8 +110,7 @@ namespace PowerSuiteLight.Launcher
             {
                 // initialize
                 Assembly assembly = Assembly.GetExecutingAssembly();
-                string developmentVersion = assembly.GetName().Version.ToString();
-                return developmentVersion;
+                return assembly.GetName().Version.ToString();
             }
         }
 
