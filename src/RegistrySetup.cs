@@ -91,7 +91,7 @@ namespace PowerSuiteLight.Launcher
 			}
 			preferredLanguageKey.Close();
 			// location of install directory key
-			string localMachineHiveSubKey = "Software\\JaldeMex\\" + programName + "\\" + programVersion + "\\";
+			string localMachineHiveSubKey = REGISTRY_HIVE_LOCALMACHINE_PATH + "\\" + programName + "\\" + programVersion + "\\";
 			// Unlike the language keys, a null install or license key is tolerated and simply not
 			// written.
 			RegistryKey installRegKey = CreateWritableLocalMachineKey(localMachineHiveSubKey + REGISTRY_KEY_INSTALL);
@@ -118,18 +118,16 @@ namespace PowerSuiteLight.Launcher
 		static RegistryKey CreateWritableLocalMachineKey(string path)
 		{
 			// create path if it does not exist        
-			RegistryKey result;
+			// ReadWriteSubTree keeps subkeys opened through this handle writable as well. An
+			// existing key is opened and a missing one is created.
 			try
 			{
-				result = Registry.LocalMachine.CreateSubKey(path, RegistryKeyPermissionCheck.ReadWriteSubTree);
+				return Registry.LocalMachine.CreateSubKey(path, RegistryKeyPermissionCheck.ReadWriteSubTree);
 			}
 			catch (Exception ex) when (ex is UnauthorizedAccessException || ex is System.Security.SecurityException)
 			{
 				return null;
 			}
-			// ReadWriteSubTree keeps subkeys opened through this handle writable as well. An
-			// existing key is opened and a missing one is created.
-			return result;
 		}
 
 		/// <summary>
@@ -140,8 +138,7 @@ namespace PowerSuiteLight.Launcher
 		static RegistryKey CreateWritableUsersHiveKey(string path)
 		{
 			// create path if it does not exist        
-			RegistryKey result = Registry.Users.CreateSubKey(path, RegistryKeyPermissionCheck.ReadWriteSubTree);
-			return result;
+			return Registry.Users.CreateSubKey(path, RegistryKeyPermissionCheck.ReadWriteSubTree);
 		}
 	}
 }
